@@ -1,0 +1,9 @@
+namespace AnasysSheet
+{
+    /// <summary>
+    /// Holds no members yet.
+    /// </summary>
+    class Staffs
+    {
+    }
+}
