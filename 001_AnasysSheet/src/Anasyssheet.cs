@@ -4074,10 +4074,10 @@ namespace AnasysSheet
                         else
                         {
                             List<Note> keep3 = new List<Note>();
-                            foreach (Note n2 in keep2)
+                            foreach (Note n3 in keep2)
                             {
 
-                                keep3.Add(n2.Clone());
+                                keep3.Add(n3.Clone());
 
                             }
                             MidiNote mt2 = AnalysisYMNotes(notelist, keep3[0]);

@@ -1,0 +1,84 @@
+using System.Linq;
+using AnasysSheet;
+using Xunit;
+
+namespace DrumSheet.Tests
+{
+    public class LoadMidiTests
+    {
+        /// <summary>
+        /// Two 4/4 bars at tempo 500000: hi-hat eighths in bar 1 and on bar 2's third beat, kick
+        /// quarters on beats 1 and 3, snare quarters on beats 2 and 4 of bar 1 and beat 2 of bar 2,
+        /// an eighth-note snare triplet on bar 2's first beat and a grace note 20 ticks before 960.
+        /// </summary>
+        internal static DrumFile Groove()
+        {
+            DrumFile file = new DrumFile().Name("Groove").Tempo(0, 500000).TimeSignature(0, 4, 2);
+            for (int t = 0; t < 1920; t += 240)
+                file.Note(t, 42, 240);
+            file.Note(2880, 42, 240).Note(3120, 42, 240);
+            for (int t = 0; t < 3840; t += 960)
+                file.Note(t, 36, 480);
+            file.Note(480, 38, 480).Note(1440, 38, 480).Note(2400, 38, 480);
+            file.Note(1920, 38, 160).Note(2080, 38, 160).Note(2240, 38, 160);
+            return file.Note(940, 38, 20);
+        }
+
+        [Fact]
+        public void PlainDrumFileIsSplitByLengthsAndGrid()
+        {
+            Anasyssheet sheet = new Anasyssheet();
+            sheet.LoadMidi(Groove().Save());
+
+            Assert.Equal("Groove", sheet.Name);
+            Assert.Equal(480, sheet.Out_Ticks);
+            Assert.Equal(3250, sheet.Time_Length);
+            Assert.Equal(new[] { 0, 1920 }, sheet.Bars_List.Select(b => b.StartTime));
+            Assert.All(sheet.Bars_List, b => Assert.Equal("4/4", b.Numerator + "/" + b.Denominator));
+            Assert.Equal(Enumerable.Range(0, 8).Select(i => i * 500.0), sheet.TimesignalList.Select(t => System.Math.Round(t.Absolutetime, 6)));
+
+            Assert.All(sheet.Out_Normal_Foots, n => Assert.Equal((36, NoteType.QuarterNote), (n.Noteid, n.Type)));
+            Assert.Equal(new[] { 0, 960, 1920, 2880 }, sheet.Out_Normal_Foots.Select(n => n.Starttime));
+            Assert.All(sheet.Out_Normal_Hands.Where(n => n.Noteid == 42), n => Assert.Equal(NoteType.EightNote, n.Type));
+            Assert.Equal(NoteType.QuarterNote, sheet.Out_Normal_Hands.Single(n => n.Starttime == 2400).Type);
+            Assert.DoesNotContain(sheet.Out_Normal_Hands, n => n.Starttime == 940);
+
+            var triplet = Assert.Single(sheet.Out_Legato_Hands);
+            Assert.Equal(new[] { 1920, 2080, 2240 }, triplet.Select(n => n.Starttime));
+            Assert.All(triplet, n => Assert.Equal((38, NoteType.Eight3), (n.Noteid, n.Type)));
+            Assert.Equal(960, Assert.Single(sheet.Out_YY_Hands)[0].Starttime);
+
+            Assert.Contains(sheet.Out_Normal_Hands_Restsymbol, r => r.Starttime == 3360 && r.Type == NoteType.NullQuarterNote);
+            Assert.Equal(new[] { 480, 1440, 2400, 3360 }, sheet.Out_Normal_Foots_Restsymbol.Select(r => r.Starttime));
+            Assert.All(sheet.Out_Normal_Foots_Restsymbol, r => Assert.Equal(NoteType.NullQuarterNote, r.Type));
+        }
+
+        [Fact]
+        public void NoteTypeEventsPlaceNotesRestsAndGroups()
+        {
+            // Note type bytes: drum, NoteType, beat, bar, numerator, denominator, LR, velocity, ticks / 2.
+            DrumFile file = Groove()
+                .Meta(0x61, 0, 42, 5, 0, 1, 4, 4, 0, 100, 240).Meta(0x61, 240, 42, 5, 0, 1, 4, 4, 0, 100, 240)
+                .Meta(0x61, 480, 38, 2, 1, 1, 4, 4, 0, 100, 240).Meta(0x61, 960, 42, 35, 2, 1, 4, 4, 0, 0, 240)
+                .Meta(0x61, 0, 36, 2, 0, 1, 4, 4, 0, 100, 240).Meta(0x61, 480, 36, 35, 1, 1, 4, 4, 0, 0, 240)
+                .Meta(0x61, 1920, 38, 12, 4, 2, 4, 4, 0, 100, 240).Meta(0x61, 2080, 0, 12, 4, 2, 4, 4, 0, 0, 240)
+                .Meta(0x61, 2240, 38, 12, 4, 2, 4, 4, 0, 100, 240)
+                .Meta(0x61, 2870, 38, 46, 6, 2, 4, 4, 0, 60, 240).Meta(0x61, 2880, 38, 46, 6, 2, 4, 4, 1, 100, 240)
+                .Meta(0x60, 480, 1, 38).Meta(0x62, 0, 7, 8, 9);
+            Anasyssheet sheet = new Anasyssheet();
+            sheet.LoadMidi(file.Save());
+
+            Assert.Equal(new[] { (42, NoteType.EightNote, 0), (42, NoteType.EightNote, 240), (38, NoteType.QuarterNote, 480) },
+                sheet.Out_Normal_Hands.Select(n => (n.Noteid, n.Type, n.Starttime)));
+            Assert.Equal(new[] { 0, 0, 1 }, sheet.Out_Normal_Hands.Select(n => n.LR));
+            Assert.Equal((36, 0), sheet.Out_Normal_Foots.Select(n => (n.Noteid, n.Starttime)).Single());
+            Assert.Equal((NoteType.NullQuarterNote, 960), sheet.Out_Normal_Hands_Restsymbol.Select(r => (r.Type, r.Starttime)).Single());
+            Assert.Equal((NoteType.NullQuarterNote, 480), sheet.Out_Normal_Foots_Restsymbol.Select(r => (r.Type, r.Starttime)).Single());
+
+            var triplet = Assert.Single(sheet.Out_Legato_Hands);
+            Assert.Equal(new[] { (38, NoteType.Eight3), (-1, NoteType.NullEightNote), (38, NoteType.Eight3) }, triplet.Select(n => (n.Noteid, n.Type)));
+            Assert.Equal(new[] { 2870, 2880 }, Assert.Single(sheet.Out_YY_Hands).Select(n => n.Starttime));
+            Assert.Equal(new byte[] { 7, 8, 9 }, sheet.Out_OtherInfo[0]);
+        }
+    }
+}
