@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using AnasysSheet;
 using Xunit;
@@ -35,7 +36,7 @@ namespace DrumSheet.Tests
             Assert.Equal(3250, sheet.Time_Length);
             Assert.Equal(new[] { 0, 1920 }, sheet.Bars_List.Select(b => b.StartTime));
             Assert.All(sheet.Bars_List, b => Assert.Equal("4/4", b.Numerator + "/" + b.Denominator));
-            Assert.Equal(Enumerable.Range(0, 8).Select(i => i * 500.0), sheet.TimesignalList.Select(t => System.Math.Round(t.Absolutetime, 6)));
+            Assert.Equal(Enumerable.Range(0, 8).Select(i => i * 500.0), sheet.TimesignalList.Select(t => t.Absolutetime), new RoundedEquality());
 
             Assert.All(sheet.Out_Normal_Foots, n => Assert.Equal((36, NoteType.QuarterNote), (n.Noteid, n.Type)));
             Assert.Equal(new[] { 0, 960, 1920, 2880 }, sheet.Out_Normal_Foots.Select(n => n.Starttime));
@@ -79,6 +80,75 @@ namespace DrumSheet.Tests
             Assert.Equal(new[] { (38, NoteType.Eight3), (-1, NoteType.NullEightNote), (38, NoteType.Eight3) }, triplet.Select(n => (n.Noteid, n.Type)));
             Assert.Equal(new[] { 2870, 2880 }, Assert.Single(sheet.Out_YY_Hands).Select(n => n.Starttime));
             Assert.Equal(new byte[] { 7, 8, 9 }, sheet.Out_OtherInfo[0]);
+        }
+        [Fact]
+        public void ChangeTempoRescalesFromTheOriginalTimes()
+        {
+            Anasyssheet sheet = new Anasyssheet();
+            sheet.LoadMidi(Groove().Save());
+            double[] first = sheet.TimesignalList.Select(t => t.Absolutetime).ToArray();
+
+            sheet.ChangeTempo(2);
+            Assert.Equal(first.Select(t => t * 2), sheet.TimesignalList.Select(t => t.Absolutetime), new RoundedEquality());
+            sheet.ChangeTempo(1);
+            Assert.Equal(first, sheet.TimesignalList.Select(t => t.Absolutetime), new RoundedEquality());
+        }
+
+        [Fact]
+        public void EmptyPathLoadsNothing()
+        {
+            Anasyssheet sheet = new Anasyssheet();
+            sheet.LoadMidi("");
+
+            Assert.Empty(sheet.Bars_List);
+            Assert.Null(sheet.Midinotes);
+            Assert.Equal("", sheet.Name);
+        }
+
+        [Fact]
+        public void TempoChangeGivesLaterBeatsTheNewSpacing()
+        {
+            DrumFile file = new DrumFile().Tempo(0, 500000).Tempo(1920, 250000).TimeSignature(0, 4, 2);
+            for (int t = 0; t < 3840; t += 480)
+                file.Note(t, 36, 480);
+            Anasyssheet sheet = new Anasyssheet();
+            sheet.LoadMidi(file.Save());
+
+            Assert.Equal(new double[] { 0, 500, 1000, 1500, 2000, 2250, 2500, 2750 },
+                sheet.TimesignalList.Select(t => t.Absolutetime), new RoundedEquality());
+        }
+
+        [Fact]
+        public void TimeSignatureChangeStartsBarsOfTheNewLength()
+        {
+            DrumFile file = new DrumFile().Tempo(0, 500000).TimeSignature(0, 3, 2).TimeSignature(1440, 6, 3);
+            file.Note(0, 36, 480).Note(480, 38, 480).Note(1440, 36, 240).Note(1680, 38, 240).Note(2880, 36, 240);
+            Anasyssheet sheet = new Anasyssheet();
+            sheet.LoadMidi(file.Save());
+
+            Assert.Equal(new[] { (0, 3, 4, 480, true), (1440, 6, 8, 240, true), (2880, 6, 8, 240, false) },
+                sheet.Bars_List.Select(b => (b.StartTime, b.Numerator, b.Denominator, b.Quarternote, b.Changetimesigl)));
+        }
+
+        [Fact]
+        public void FileWithoutTempoOrSignatureReadsAsDefaultsAndDrumChannelOnly()
+        {
+            DrumFile file = new DrumFile().Note(0, 36, 480).Note(480, 38, 480).Note(480, 60, 480, channel: 1);
+            Anasyssheet sheet = new Anasyssheet();
+            sheet.LoadMidi(file.Save());
+
+            Assert.Equal((0, 500000f), sheet.Tempolist.Select(t => (t.Starttime, t.Tempo)).Single());
+            Assert.Equal((4, 4), sheet.Bars_List.Select(b => (b.Numerator, b.Denominator)).Single());
+            Assert.Equal(new[] { 36, 38 }, sheet.Midinotes.Select(n => n.Number));
+        }
+
+        /// <summary>
+        /// Absolute times are sums of doubles: compare them to the microsecond.
+        /// </summary>
+        private class RoundedEquality : IEqualityComparer<double>
+        {
+            public bool Equals(double x, double y) => System.Math.Abs(x - y) < 1e-6;
+            public int GetHashCode(double d) => 0;
         }
     }
 }
