@@ -131,6 +131,18 @@ namespace DrumSheet.Tests
         }
 
         [Fact]
+        public void FootTupletIsFoundOnItsOwnBarsGrid()
+        {
+            // A kick triplet on beat 5 of a 6/4 bar, with the hands only in the 4/4 bar after it.
+            DrumFile file = new DrumFile().Tempo(0, 500000).TimeSignature(0, 6, 2).TimeSignature(2880, 4, 2);
+            file.Note(0, 36, 480).Note(1920, 36, 160).Note(2080, 36, 160).Note(2240, 36, 160).Note(2880, 42, 480);
+            Anasyssheet sheet = new Anasyssheet();
+            sheet.LoadMidi(file.Save());
+
+            Assert.Equal(new[] { 1920, 2080, 2240 }, Assert.Single(sheet.Out_Legato_Foots).Select(n => n.Starttime));
+        }
+
+        [Fact]
         public void FileWithoutTempoOrSignatureReadsAsDefaultsAndDrumChannelOnly()
         {
             DrumFile file = new DrumFile().Note(0, 36, 480).Note(480, 38, 480).Note(480, 60, 480, channel: 1);

@@ -1221,6 +1221,7 @@ namespace AnasysSheet
                 bool islegato = false;
                 NoteType legato_type = NoteType.NullNote;
                 List<LY_Ticks> tmp_lt = initLY_Ticks(n.Numerator * out_ticks * 4 / n.Denominator, out_ticks);
+                lt = tmp_lt;
                 foreach (LY_Ticks l1 in tmp_lt)
                 {
                     legato_type = l1.notetype;
