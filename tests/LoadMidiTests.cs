@@ -12,7 +12,7 @@ namespace DrumSheet.Tests
         /// quarters on beats 1 and 3, snare quarters on beats 2 and 4 of bar 1 and beat 2 of bar 2,
         /// an eighth-note snare triplet on bar 2's first beat and a grace note 20 ticks before 960.
         /// </summary>
-        internal static DrumFile Groove()
+        private static DrumFile Groove()
         {
             DrumFile file = new DrumFile().Name("Groove").Tempo(0, 500000).TimeSignature(0, 4, 2);
             for (int t = 0; t < 1920; t += 240)
@@ -28,8 +28,7 @@ namespace DrumSheet.Tests
         [Fact]
         public void PlainDrumFileIsSplitByLengthsAndGrid()
         {
-            Anasyssheet sheet = new Anasyssheet();
-            sheet.LoadMidi(Groove().Save());
+            Anasyssheet sheet = Load(Groove());
 
             Assert.Equal("Groove", sheet.Name);
             Assert.Equal(480, sheet.Out_Ticks);
@@ -66,8 +65,7 @@ namespace DrumSheet.Tests
                 .Meta(0x61, 2240, 38, 12, 4, 2, 4, 4, 0, 100, 240)
                 .Meta(0x61, 2870, 38, 46, 6, 2, 4, 4, 0, 60, 240).Meta(0x61, 2880, 38, 46, 6, 2, 4, 4, 1, 100, 240)
                 .Meta(0x60, 480, 1, 38).Meta(0x62, 0, 7, 8, 9);
-            Anasyssheet sheet = new Anasyssheet();
-            sheet.LoadMidi(file.Save());
+            Anasyssheet sheet = Load(file);
 
             Assert.Equal(new[] { (42, NoteType.EightNote, 0), (42, NoteType.EightNote, 240), (38, NoteType.QuarterNote, 480) },
                 sheet.Out_Normal_Hands.Select(n => (n.Noteid, n.Type, n.Starttime)));
@@ -84,8 +82,7 @@ namespace DrumSheet.Tests
         [Fact]
         public void ChangeTempoRescalesFromTheOriginalTimes()
         {
-            Anasyssheet sheet = new Anasyssheet();
-            sheet.LoadMidi(Groove().Save());
+            Anasyssheet sheet = Load(Groove());
             double[] first = sheet.TimesignalList.Select(t => t.Absolutetime).ToArray();
 
             sheet.ChangeTempo(2);
@@ -111,8 +108,7 @@ namespace DrumSheet.Tests
             DrumFile file = new DrumFile().Tempo(0, 500000).Tempo(1920, 250000).TimeSignature(0, 4, 2);
             for (int t = 0; t < 3840; t += 480)
                 file.Note(t, 36, 480);
-            Anasyssheet sheet = new Anasyssheet();
-            sheet.LoadMidi(file.Save());
+            Anasyssheet sheet = Load(file);
 
             Assert.Equal(new double[] { 0, 500, 1000, 1500, 2000, 2250, 2500, 2750 },
                 sheet.TimesignalList.Select(t => t.Absolutetime), new RoundedEquality());
@@ -123,8 +119,7 @@ namespace DrumSheet.Tests
         {
             DrumFile file = new DrumFile().Tempo(0, 500000).TimeSignature(0, 3, 2).TimeSignature(1440, 6, 3);
             file.Note(0, 36, 480).Note(480, 38, 480).Note(1440, 36, 240).Note(1680, 38, 240).Note(2880, 36, 240);
-            Anasyssheet sheet = new Anasyssheet();
-            sheet.LoadMidi(file.Save());
+            Anasyssheet sheet = Load(file);
 
             Assert.Equal(new[] { (0, 3, 4, 480, true), (1440, 6, 8, 240, true), (2880, 6, 8, 240, false) },
                 sheet.Bars_List.Select(b => (b.StartTime, b.Numerator, b.Denominator, b.Quarternote, b.Changetimesigl)));
@@ -136,8 +131,7 @@ namespace DrumSheet.Tests
             // A kick triplet on beat 5 of a 6/4 bar, with the hands only in the 4/4 bar after it.
             DrumFile file = new DrumFile().Tempo(0, 500000).TimeSignature(0, 6, 2).TimeSignature(2880, 4, 2);
             file.Note(0, 36, 480).Note(1920, 36, 160).Note(2080, 36, 160).Note(2240, 36, 160).Note(2880, 42, 480);
-            Anasyssheet sheet = new Anasyssheet();
-            sheet.LoadMidi(file.Save());
+            Anasyssheet sheet = Load(file);
 
             Assert.Equal(new[] { 1920, 2080, 2240 }, Assert.Single(sheet.Out_Legato_Foots).Select(n => n.Starttime));
         }
@@ -146,8 +140,7 @@ namespace DrumSheet.Tests
         public void FileWithoutTempoOrSignatureReadsAsDefaultsAndDrumChannelOnly()
         {
             DrumFile file = new DrumFile().Note(0, 36, 480).Note(480, 38, 480).Note(480, 60, 480, channel: 1);
-            Anasyssheet sheet = new Anasyssheet();
-            sheet.LoadMidi(file.Save());
+            Anasyssheet sheet = Load(file);
 
             Assert.Equal((0, 500000f), sheet.Tempolist.Select(t => (t.Starttime, t.Tempo)).Single());
             Assert.Equal((4, 4), sheet.Bars_List.Select(b => (b.Numerator, b.Denominator)).Single());
@@ -155,7 +148,17 @@ namespace DrumSheet.Tests
         }
 
         /// <summary>
-        /// Absolute times are sums of doubles: compare them to the microsecond.
+        /// Loads the written file the way the host program does.
+        /// </summary>
+        private static Anasyssheet Load(DrumFile file)
+        {
+            Anasyssheet sheet = new Anasyssheet();
+            sheet.LoadMidi(file.Save());
+            return sheet;
+        }
+
+        /// <summary>
+        /// Absolute times in ms are sums of doubles: compare them within 1e-6 ms.
         /// </summary>
         private class RoundedEquality : IEqualityComparer<double>
         {
