@@ -8,6 +8,7 @@ using AnasysSheet;
 Anasyssheet sheet = new Anasyssheet();
 sheet.LoadMidi(args[0]);
 Console.WriteLine($"Name={sheet.Name} Out_Ticks={sheet.Out_Ticks} Time_Length={sheet.Time_Length}");
+if (sheet.TimesignalList == null) return;
 sheet.Bars_List.ForEach(Console.WriteLine);
 sheet.TimesignalList.ForEach(Console.WriteLine);
 Print("Hand notes", sheet.Out_Normal_Hands);
