@@ -103,6 +103,26 @@ namespace DrumSheet.Tests
         }
 
         [Fact]
+        public void FileWithoutDrumNotesLoadsAnEmptySheet()
+        {
+            Anasyssheet sheet = Load(new DrumFile().Tempo(0, 500000).Note(0, 60, 480, channel: 1));
+
+            Assert.Empty(sheet.Bars_List);
+            Assert.Empty(sheet.TimesignalList);
+            Assert.Equal(0, sheet.Time_Length);
+            sheet.ChangeTempo(2);
+            Assert.Empty(sheet.TimesignalList);
+        }
+
+        [Fact]
+        public void QuarterTripletWhoseThirdPointIsTheLastNoteIsGrouped()
+        {
+            Anasyssheet sheet = Load(new DrumFile().Note(0, 38, 320).Note(640, 38, 320));
+
+            Assert.Equal(new[] { (38, 0), (-2, 320), (38, 640) }, Assert.Single(sheet.Out_Legato_Hands).Select(n => (n.Noteid, n.Starttime)));
+        }
+
+        [Fact]
         public void TempoChangeGivesLaterBeatsTheNewSpacing()
         {
             DrumFile file = new DrumFile().Tempo(0, 500000).Tempo(1920, 250000).TimeSignature(0, 4, 2);

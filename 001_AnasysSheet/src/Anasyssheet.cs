@@ -214,8 +214,8 @@ namespace AnasysSheet
             //处理绝对时间
             ResetAbsolutetime(temposcale);
             // The total length is the absolute time, in ms, of the last note in list order. This
-            // assumes midinotes is sorted by start time and is non-empty.
-            _Time_Length = (int)(midinotes[midinotes.Count - 1].Absolutetime);
+            // assumes midinotes is sorted by start time; a file with no drum notes has length 0.
+            _Time_Length = midinotes.Count == 0 ? 0 : (int)(midinotes[midinotes.Count - 1].Absolutetime);
             //生成timesignalist
             InstanceTimeSiganlList();
 
@@ -386,7 +386,7 @@ namespace AnasysSheet
                 int end = 0;
                 if (i + 1 < tempolist.Count)
                     end = tempolist[i + 1].Starttime;
-                else
+                else if (midinotes.Count != 0)
                     end = midinotes[midinotes.Count - 1].StartTime;
 
                 foreach (MidiNote note in midinotes)
@@ -416,7 +416,7 @@ namespace AnasysSheet
                 int end = 0;
                 if (i + 1 < tempolist.Count)
                     end = tempolist[i + 1].Starttime;
-                else
+                else if (midinotes.Count != 0)
                     end = midinotes[midinotes.Count - 1].StartTime;
 
                 foreach (Bar bar in Bars)
@@ -470,7 +470,7 @@ namespace AnasysSheet
                 int end = 0;
                 if (i + 1 < tempolist.Count)
                     end = tempolist[i + 1].Starttime;
-                else
+                else if (timesignalList.Count != 0)
                     end = timesignalList[timesignalList.Count - 1].StartTime;
 
                 foreach(Timesignal t in timesignalList)
@@ -1519,7 +1519,10 @@ namespace AnasysSheet
                             yscol_notelist.Add(new Note(tmpl[0], (NoteType)tmpl[1], st, tmpl[2], tmpl[3], tmpl[4], tmpl[8] * 2, 0, tmpl[6], tmpl[7], tmpl[5]));
                             // Code 45 adds the current list on every entry without resetting, so
                             // repeated 45s add the same list again.
-                            YY_Hands.Add(yscol_notelist);
+                            if (tmpl[0] == 36 || tmpl[0] == 44)
+                                yy_foots.Add(yscol_notelist);
+                            else
+                                YY_Hands.Add(yscol_notelist);
                             break;
                         case 46:
                             if (yscol == 0)
@@ -1527,11 +1530,13 @@ namespace AnasysSheet
                             yscol++;
                             yscol_notelist.Add(new Note(tmpl[0], (NoteType)tmpl[1], st, tmpl[2], tmpl[3], tmpl[4], tmpl[8] * 2, 0, tmpl[6], tmpl[7], tmpl[5]));
                             // Codes 46, 47 and 48 close a grace group after 2, 3 and 4 entries
-                            // respectively. These groups always go to the hand output, even for
-                            // feet.
+                            // respectively. Drums 36 and 44 send them to the foot output.
                             if (yscol == 2)
                             {
-                                YY_Hands.Add(yscol_notelist);
+                                if (tmpl[0] == 36 || tmpl[0] == 44)
+                                    yy_foots.Add(yscol_notelist);
+                                else
+                                    YY_Hands.Add(yscol_notelist);
                                 yscol = 0;
                             }
                             break;
@@ -1542,7 +1547,10 @@ namespace AnasysSheet
                             yscol_notelist.Add(new Note(tmpl[0], (NoteType)tmpl[1], st, tmpl[2], tmpl[3], tmpl[4], tmpl[8] * 2, 0, tmpl[6], tmpl[7], tmpl[5]));
                             if (yscol == 3)
                             {
-                                YY_Hands.Add(yscol_notelist);
+                                if (tmpl[0] == 36 || tmpl[0] == 44)
+                                    yy_foots.Add(yscol_notelist);
+                                else
+                                    YY_Hands.Add(yscol_notelist);
                                 yscol = 0;
                             }
                             break;
@@ -1553,12 +1561,15 @@ namespace AnasysSheet
                             yscol_notelist.Add(new Note(tmpl[0], (NoteType)tmpl[1], st, tmpl[2], tmpl[3], tmpl[4], tmpl[8] * 2, 0, tmpl[6], tmpl[7], tmpl[5]));
                             if (yscol == 4)
                             {
-                                YY_Hands.Add(yscol_notelist);
+                                if (tmpl[0] == 36 || tmpl[0] == 44)
+                                    yy_foots.Add(yscol_notelist);
+                                else
+                                    YY_Hands.Add(yscol_notelist);
                                 yscol = 0;
                             }
                             break;
-                        // Codes 33 to 44 are rest types. Only drum 36 sends them to the foot rest
-                        // list, so 44 rests fall on the hands side.
+                        // Codes 33 to 44 are rest types. Drums 36 and 44 send them to the foot rest
+                        // list.
                         case 33:
                         case 34:
                         case 35:
@@ -1571,7 +1582,7 @@ namespace AnasysSheet
                         case 42:
                         case 43:
                         case 44:
-                            if (tmpl[0] == 36)
+                            if (tmpl[0] == 36 || tmpl[0] == 44)
                                 Normal_Foots_Restsymbol.Add(new Note(-1, (NoteType)tmpl[1], st, tmpl[2], tmpl[3], tmpl[4], tmpl[8] * 2, 0, tmpl[6], tmpl[7], tmpl[5]));
                             else
                                 Normal_Hands_Restsymbol.Add(new Note(-1, (NoteType)tmpl[1], st, tmpl[2], tmpl[3], tmpl[4], tmpl[8] * 2, 0, tmpl[6], tmpl[7], tmpl[5]));
@@ -1620,9 +1631,9 @@ namespace AnasysSheet
                                         n.Noteid = -1;
                                     }
                                 }
-                                // Only drum 36 decides whether a finished tuplet goes to the feet
-                                // list. The last entry's drum picks the destination.
-                                if (tmpl[0] == 36)
+                                // Drums 36 and 44 send a finished tuplet to the feet list. The
+                                // last entry's drum picks the destination.
+                                if (tmpl[0] == 36 || tmpl[0] == 44)
                                     Legato_Foots.Add(lyscol_notelist);
                                 else
                                     Legato_Hands.Add(lyscol_notelist);
@@ -1665,7 +1676,7 @@ namespace AnasysSheet
                                         n.Noteid = -1;
                                     }
                                 }
-                                if (tmpl[0] == 36)
+                                if (tmpl[0] == 36 || tmpl[0] == 44)
                                     Legato_Foots.Add(lyscol_notelist);
                                 else
                                     Legato_Hands.Add(lyscol_notelist);
@@ -1708,7 +1719,7 @@ namespace AnasysSheet
                                         n.Noteid = -1;
                                     }
                                 }
-                                if (tmpl[0] == 36)
+                                if (tmpl[0] == 36 || tmpl[0] == 44)
                                     Legato_Foots.Add(lyscol_notelist);
                                 else
                                     Legato_Hands.Add(lyscol_notelist);
@@ -1751,7 +1762,7 @@ namespace AnasysSheet
                                         n.Noteid = -1;
                                     }
                                 }
-                                if (tmpl[0] == 36)
+                                if (tmpl[0] == 36 || tmpl[0] == 44)
                                     Legato_Foots.Add(lyscol_notelist);
                                 else
                                     Legato_Hands.Add(lyscol_notelist);
@@ -1794,7 +1805,7 @@ namespace AnasysSheet
                                         n.Noteid = -1;
                                     }
                                 }
-                                if (tmpl[0] == 36)
+                                if (tmpl[0] == 36 || tmpl[0] == 44)
                                     Legato_Foots.Add(lyscol_notelist);
                                 else
                                     Legato_Hands.Add(lyscol_notelist);
@@ -1837,7 +1848,7 @@ namespace AnasysSheet
                                         n.Noteid = -1;
                                     }
                                 }
-                                if (tmpl[0] == 36)
+                                if (tmpl[0] == 36 || tmpl[0] == 44)
                                     Legato_Foots.Add(lyscol_notelist);
                                 else
                                     Legato_Hands.Add(lyscol_notelist);
@@ -1880,7 +1891,7 @@ namespace AnasysSheet
                                         n.Noteid = -1;
                                     }
                                 }
-                                if (tmpl[0] == 36)
+                                if (tmpl[0] == 36 || tmpl[0] == 44)
                                     Legato_Foots.Add(lyscol_notelist);
                                 else
                                     Legato_Hands.Add(lyscol_notelist);
@@ -2211,7 +2222,7 @@ namespace AnasysSheet
                         MidiNote n5 = Get_Next_MidiNote_From_Dic(dic_midinote, n2);
 
                         // 320 is 2/3 of a 480-tick quarter, written as a literal.
-                        if (!n1.Compare(n4) && (n4.StartTime >= n2.StartTime) && (n5.StartTime - n2.StartTime >= 320))
+                        if (!n1.Compare(n4) && (n4.StartTime >= n2.StartTime) && ((n5 == null) || (n5.StartTime - n2.StartTime >= 320)))
                         {
                             retbool = true;
                         }
@@ -3591,9 +3602,9 @@ namespace AnasysSheet
             #region 查找所有有用的节拍类型
             List<Bar> tmpBars = new List<Bar>();
             double numofbars = 0;
-            // The bar count comes from the Barid of the last original note. An empty note list
-            // throws here, so LoadMidi needs at least one drum note.
-            numofbars = Original_notes[Original_notes.Count - 1].Barid;
+            // The bar count comes from the Barid of the last original note. A file with no drum
+            // notes has no bars.
+            numofbars = Original_notes.Count == 0 ? 0 : Original_notes[Original_notes.Count - 1].Barid;
 
             for (int i = 0; i < numofbars; i++)
             {
