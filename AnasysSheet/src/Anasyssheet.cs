@@ -1495,24 +1495,24 @@ namespace AnasysSheet
                     switch(tmpl[1])
                     {
                         // Codes 0 to 10 are plain note lengths and are routed by drum number.
-                        case 0:
-                        case 1:
-                        case 2:
-                        case 3:
-                        case 4:
-                        case 5:
-                        case 6:
-                        case 7:
-                        case 8:
-                        case 9:
-                        case 10:
+                        case (int)NoteType.WholeNote:
+                        case (int)NoteType.HalfNote:
+                        case (int)NoteType.QuarterNote:
+                        case (int)NoteType.QuarterDotNote:
+                        case (int)NoteType.QuarterDotDotNote:
+                        case (int)NoteType.EightNote:
+                        case (int)NoteType.EightDotNote:
+                        case (int)NoteType.EightDotDotNote:
+                        case (int)NoteType.SixteenNote:
+                        case (int)NoteType.SixteenDotNote:
+                        case (int)NoteType.ThirtytwoNote:
 
                             if (tmpl[0] == 36 || tmpl[0] == 44)//足拍
                                 normal_foots.Add(new Note(tmpl[0], (NoteType)tmpl[1], st, tmpl[2], tmpl[3], tmpl[4], tmpl[8]*2, 0, tmpl[6], tmpl[7], tmpl[5]));
                             else
                                 normal_hands.Add(new Note(tmpl[0], (NoteType)tmpl[1], st, tmpl[2], tmpl[3], tmpl[4], tmpl[8] * 2, 0, tmpl[6], tmpl[7], tmpl[5]));
                             break;
-                        case 45:
+                        case (int)NoteType.YiyinNote:
                             if (yscol == 0)
                                 yscol_notelist = new List<Note>();
                             
@@ -1524,7 +1524,7 @@ namespace AnasysSheet
                             else
                                 YY_Hands.Add(yscol_notelist);
                             break;
-                        case 46:
+                        case (int)NoteType.YiyinNote2:
                             if (yscol == 0)
                                 yscol_notelist = new List<Note>();
                             yscol++;
@@ -1540,7 +1540,7 @@ namespace AnasysSheet
                                 yscol = 0;
                             }
                             break;
-                        case 47:
+                        case (int)NoteType.YiyinNote3:
                             if (yscol == 0)
                                 yscol_notelist = new List<Note>();
                             yscol++;
@@ -1554,7 +1554,7 @@ namespace AnasysSheet
                                 yscol = 0;
                             }
                             break;
-                        case 48:
+                        case (int)NoteType.YiyinNote4:
                             if (yscol == 0)
                                 yscol_notelist = new List<Note>();
                             yscol++;
@@ -1570,28 +1570,28 @@ namespace AnasysSheet
                             break;
                         // Codes 33 to 44 are rest types. Drums 36 and 44 send them to the foot rest
                         // list.
-                        case 33:
-                        case 34:
-                        case 35:
-                        case 36:
-                        case 37:
-                        case 38:
-                        case 39:
-                        case 40:
-                        case 41:
-                        case 42:
-                        case 43:
-                        case 44:
+                        case (int)NoteType.NullWholeNote:
+                        case (int)NoteType.NullHalfNote:
+                        case (int)NoteType.NullQuarterNote:
+                        case (int)NoteType.NullEightNote:
+                        case (int)NoteType.NullEightDotNote:
+                        case (int)NoteType.NullEightDotDotNote:
+                        case (int)NoteType.NullSixteenNote:
+                        case (int)NoteType.NullSixteenDotNote:
+                        case (int)NoteType.NullThirtytwoNote:
+                        case (int)NoteType.NullThirtytwoDotNote:
+                        case (int)NoteType.NullQuarterDotNote:
+                        case (int)NoteType.NullQuarterDotDotNote:
                             if (tmpl[0] == 36 || tmpl[0] == 44)
                                 Normal_Foots_Restsymbol.Add(new Note(-1, (NoteType)tmpl[1], st, tmpl[2], tmpl[3], tmpl[4], tmpl[8] * 2, 0, tmpl[6], tmpl[7], tmpl[5]));
                             else
                                 Normal_Hands_Restsymbol.Add(new Note(-1, (NoteType)tmpl[1], st, tmpl[2], tmpl[3], tmpl[4], tmpl[8] * 2, 0, tmpl[6], tmpl[7], tmpl[5]));
                             break;
                         #region 将两合音符转换为准确lytype
-                        case 11:
-                        case 12:
-                        case 13:
-                        case 14:
+                        case (int)NoteType.Quarter3:
+                        case (int)NoteType.Eight3:
+                        case (int)NoteType.Sixteen3:
+                        case (int)NoteType.Thirtytwo3:
                             #region 连音
                             //开辟新链表
                             if (lyscol == 0)
@@ -1603,16 +1603,16 @@ namespace AnasysSheet
                             {
                                 switch (tmpl[1])
                                 {
-                                    case (int)11:
+                                    case (int)NoteType.Quarter3:
                                         tmp = NoteType.NullQuarterNote;
                                         break;
-                                    case (int)13:
+                                    case (int)NoteType.Sixteen3:
                                         tmp = NoteType.NullSixteenNote;
                                         break;
-                                    case (int)12:
+                                    case (int)NoteType.Eight3:
                                         tmp = NoteType.NullEightNote;
                                         break;
-                                    case (int)14:
+                                    case (int)NoteType.Thirtytwo3:
                                         tmp = NoteType.NullThirtytwoNote;
                                         break;
                                 }
@@ -1641,9 +1641,9 @@ namespace AnasysSheet
                             }
                             #endregion
                             break;
-                        case 15:
-                        case 16:
-                        case 17:
+                        case (int)NoteType.Eight5:
+                        case (int)NoteType.Sixteen5:
+                        case (int)NoteType.Thirtytwo5:
                             #region 连音
                             //开辟新链表
                             if (lyscol == 0)
@@ -1655,13 +1655,13 @@ namespace AnasysSheet
                             {
                                 switch (tmpl[1])
                                 {
-                                    case (int)16:
+                                    case (int)NoteType.Sixteen5:
                                         tmp = NoteType.NullSixteenNote;
                                         break;
-                                    case (int)15:
+                                    case (int)NoteType.Eight5:
                                         tmp = NoteType.NullEightNote;
                                         break;
-                                    case (int)17:
+                                    case (int)NoteType.Thirtytwo5:
                                         tmp = NoteType.NullThirtytwoNote;
                                         break;
                                 }
@@ -1684,9 +1684,9 @@ namespace AnasysSheet
                             }
                             #endregion
                             break;
-                        case 18:
-                        case 19:
-                        case 20:
+                        case (int)NoteType.Eight6:
+                        case (int)NoteType.Sixteen6:
+                        case (int)NoteType.Thirtytwo6:
                             #region 连音
                             //开辟新链表
                             if (lyscol == 0)
@@ -1698,13 +1698,13 @@ namespace AnasysSheet
                             {
                                 switch (tmpl[1])
                                 {
-                                    case (int)19:
+                                    case (int)NoteType.Sixteen6:
                                         tmp = NoteType.NullSixteenNote;
                                         break;
-                                    case (int)18:
+                                    case (int)NoteType.Eight6:
                                         tmp = NoteType.NullEightNote;
                                         break;
-                                    case (int)20:
+                                    case (int)NoteType.Thirtytwo6:
                                         tmp = NoteType.NullThirtytwoNote;
                                         break;
                                 }
@@ -1727,9 +1727,9 @@ namespace AnasysSheet
                             }
                             #endregion
                             break;
-                        case 21:
-                        case 22:
-                        case 23:
+                        case (int)NoteType.Eight7:
+                        case (int)NoteType.Sixteen7:
+                        case (int)NoteType.Thirtytwo7:
                             #region 连音
                             //开辟新链表
                             if (lyscol == 0)
@@ -1741,13 +1741,13 @@ namespace AnasysSheet
                             {
                                 switch (tmpl[1])
                                 {
-                                    case (int)22:
+                                    case (int)NoteType.Sixteen7:
                                         tmp = NoteType.NullSixteenNote;
                                         break;
-                                    case (int)21:
+                                    case (int)NoteType.Eight7:
                                         tmp = NoteType.NullEightNote;
                                         break;
-                                    case (int)23:
+                                    case (int)NoteType.Thirtytwo7:
                                         tmp = NoteType.NullThirtytwoNote;
                                         break;
                                 }
@@ -1770,9 +1770,9 @@ namespace AnasysSheet
                             }
                             #endregion
                             break;
-                        case 24:
-                        case 25:
-                        case 26:
+                        case (int)NoteType.Eight9:
+                        case (int)NoteType.Sixteen9:
+                        case (int)NoteType.Thirtytwo9:
                             #region 连音
                             //开辟新链表
                             if (lyscol == 0)
@@ -1784,13 +1784,13 @@ namespace AnasysSheet
                             {
                                 switch (tmpl[1])
                                 {
-                                    case (int)25:
+                                    case (int)NoteType.Sixteen9:
                                         tmp = NoteType.NullSixteenNote;
                                         break;
-                                    case (int)24:
+                                    case (int)NoteType.Eight9:
                                         tmp = NoteType.NullEightNote;
                                         break;
-                                    case (int)26:
+                                    case (int)NoteType.Thirtytwo9:
                                         tmp = NoteType.NullThirtytwoNote;
                                         break;
                                 }
@@ -1813,9 +1813,9 @@ namespace AnasysSheet
                             }
                             #endregion
                             break;
-                        case 27:
-                        case 28:
-                        case 29:
+                        case (int)NoteType.Eight10:
+                        case (int)NoteType.Sixteen10:
+                        case (int)NoteType.Thirtytwo10:
                             #region 连音
                             //开辟新链表
                             if (lyscol == 0)
@@ -1827,13 +1827,13 @@ namespace AnasysSheet
                             {
                                 switch (tmpl[1])
                                 {
-                                    case (int)28:
+                                    case (int)NoteType.Sixteen10:
                                         tmp = NoteType.NullSixteenNote;
                                         break;
-                                    case (int)27:
+                                    case (int)NoteType.Eight10:
                                         tmp = NoteType.NullEightNote;
                                         break;
-                                    case (int)29:
+                                    case (int)NoteType.Thirtytwo10:
                                         tmp = NoteType.NullThirtytwoNote;
                                         break;
                                 }
@@ -1856,9 +1856,9 @@ namespace AnasysSheet
                             }
                             #endregion
                             break;
-                        case 30:
-                        case 31:
-                        case 32:
+                        case (int)NoteType.Eight11:
+                        case (int)NoteType.Sixteen11:
+                        case (int)NoteType.Thirtytwo11:
                             #region 连音
                             //开辟新链表
                             if (lyscol == 0)
@@ -1870,13 +1870,13 @@ namespace AnasysSheet
                             {
                                 switch (tmpl[1])
                                 {
-                                    case (int)31:
+                                    case (int)NoteType.Sixteen11:
                                         tmp = NoteType.NullSixteenNote;
                                         break;
-                                    case (int)30:
+                                    case (int)NoteType.Eight11:
                                         tmp = NoteType.NullEightNote;
                                         break;
-                                    case (int)32:
+                                    case (int)NoteType.Thirtytwo11:
                                         tmp = NoteType.NullThirtytwoNote;
                                         break;
                                 }
