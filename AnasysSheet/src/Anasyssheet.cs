@@ -237,7 +237,7 @@ namespace AnasysSheet
                     {
                         // Drum numbers 36 and 44 are treated as foot strokes everywhere in this
                         // class. Every other number goes to the hands.
-                        if (data[0] == 36 || data[0] == 44)
+                        if (data[0] == (int)DrumType.BaseDrum || data[0] == (int)DrumType.Pedal_Hihat)
                         {
                             if (_footlist.ContainsKey(kvp.Key))
                             {
@@ -1010,7 +1010,7 @@ namespace AnasysSheet
             {
                 // Notes with drum numbers 36 and 44 go to the foot list. All others go to the hand
                 // list, keeping file order.
-                if (n.Number == 36 || n.Number == 44)
+                if (n.Number == (int)DrumType.BaseDrum || n.Number == (int)DrumType.Pedal_Hihat)
                 {
                     footnote.Add(n);
                 }
@@ -1507,7 +1507,7 @@ namespace AnasysSheet
                         case (int)NoteType.SixteenDotNote:
                         case (int)NoteType.ThirtytwoNote:
 
-                            if (tmpl[0] == 36 || tmpl[0] == 44)//足拍
+                            if (tmpl[0] == (int)DrumType.BaseDrum || tmpl[0] == (int)DrumType.Pedal_Hihat)//足拍
                                 normal_foots.Add(new Note(tmpl[0], (NoteType)tmpl[1], st, tmpl[2], tmpl[3], tmpl[4], tmpl[8]*2, 0, tmpl[6], tmpl[7], tmpl[5]));
                             else
                                 normal_hands.Add(new Note(tmpl[0], (NoteType)tmpl[1], st, tmpl[2], tmpl[3], tmpl[4], tmpl[8] * 2, 0, tmpl[6], tmpl[7], tmpl[5]));
@@ -1519,7 +1519,7 @@ namespace AnasysSheet
                             yscol_notelist.Add(new Note(tmpl[0], (NoteType)tmpl[1], st, tmpl[2], tmpl[3], tmpl[4], tmpl[8] * 2, 0, tmpl[6], tmpl[7], tmpl[5]));
                             // Code 45 adds the current list on every entry without resetting, so
                             // repeated 45s add the same list again.
-                            if (tmpl[0] == 36 || tmpl[0] == 44)
+                            if (tmpl[0] == (int)DrumType.BaseDrum || tmpl[0] == (int)DrumType.Pedal_Hihat)
                                 yy_foots.Add(yscol_notelist);
                             else
                                 YY_Hands.Add(yscol_notelist);
@@ -1533,7 +1533,7 @@ namespace AnasysSheet
                             // respectively. Drums 36 and 44 send them to the foot output.
                             if (yscol == 2)
                             {
-                                if (tmpl[0] == 36 || tmpl[0] == 44)
+                                if (tmpl[0] == (int)DrumType.BaseDrum || tmpl[0] == (int)DrumType.Pedal_Hihat)
                                     yy_foots.Add(yscol_notelist);
                                 else
                                     YY_Hands.Add(yscol_notelist);
@@ -1547,7 +1547,7 @@ namespace AnasysSheet
                             yscol_notelist.Add(new Note(tmpl[0], (NoteType)tmpl[1], st, tmpl[2], tmpl[3], tmpl[4], tmpl[8] * 2, 0, tmpl[6], tmpl[7], tmpl[5]));
                             if (yscol == 3)
                             {
-                                if (tmpl[0] == 36 || tmpl[0] == 44)
+                                if (tmpl[0] == (int)DrumType.BaseDrum || tmpl[0] == (int)DrumType.Pedal_Hihat)
                                     yy_foots.Add(yscol_notelist);
                                 else
                                     YY_Hands.Add(yscol_notelist);
@@ -1561,7 +1561,7 @@ namespace AnasysSheet
                             yscol_notelist.Add(new Note(tmpl[0], (NoteType)tmpl[1], st, tmpl[2], tmpl[3], tmpl[4], tmpl[8] * 2, 0, tmpl[6], tmpl[7], tmpl[5]));
                             if (yscol == 4)
                             {
-                                if (tmpl[0] == 36 || tmpl[0] == 44)
+                                if (tmpl[0] == (int)DrumType.BaseDrum || tmpl[0] == (int)DrumType.Pedal_Hihat)
                                     yy_foots.Add(yscol_notelist);
                                 else
                                     YY_Hands.Add(yscol_notelist);
@@ -1582,7 +1582,7 @@ namespace AnasysSheet
                         case (int)NoteType.NullThirtytwoDotNote:
                         case (int)NoteType.NullQuarterDotNote:
                         case (int)NoteType.NullQuarterDotDotNote:
-                            if (tmpl[0] == 36 || tmpl[0] == 44)
+                            if (tmpl[0] == (int)DrumType.BaseDrum || tmpl[0] == (int)DrumType.Pedal_Hihat)
                                 Normal_Foots_Restsymbol.Add(new Note(-1, (NoteType)tmpl[1], st, tmpl[2], tmpl[3], tmpl[4], tmpl[8] * 2, 0, tmpl[6], tmpl[7], tmpl[5]));
                             else
                                 Normal_Hands_Restsymbol.Add(new Note(-1, (NoteType)tmpl[1], st, tmpl[2], tmpl[3], tmpl[4], tmpl[8] * 2, 0, tmpl[6], tmpl[7], tmpl[5]));
@@ -1633,7 +1633,7 @@ namespace AnasysSheet
                                 }
                                 // Drums 36 and 44 send a finished tuplet to the feet list. The
                                 // last entry's drum picks the destination.
-                                if (tmpl[0] == 36 || tmpl[0] == 44)
+                                if (tmpl[0] == (int)DrumType.BaseDrum || tmpl[0] == (int)DrumType.Pedal_Hihat)
                                     Legato_Foots.Add(lyscol_notelist);
                                 else
                                     Legato_Hands.Add(lyscol_notelist);
@@ -1676,7 +1676,7 @@ namespace AnasysSheet
                                         n.Noteid = -1;
                                     }
                                 }
-                                if (tmpl[0] == 36 || tmpl[0] == 44)
+                                if (tmpl[0] == (int)DrumType.BaseDrum || tmpl[0] == (int)DrumType.Pedal_Hihat)
                                     Legato_Foots.Add(lyscol_notelist);
                                 else
                                     Legato_Hands.Add(lyscol_notelist);
@@ -1719,7 +1719,7 @@ namespace AnasysSheet
                                         n.Noteid = -1;
                                     }
                                 }
-                                if (tmpl[0] == 36 || tmpl[0] == 44)
+                                if (tmpl[0] == (int)DrumType.BaseDrum || tmpl[0] == (int)DrumType.Pedal_Hihat)
                                     Legato_Foots.Add(lyscol_notelist);
                                 else
                                     Legato_Hands.Add(lyscol_notelist);
@@ -1762,7 +1762,7 @@ namespace AnasysSheet
                                         n.Noteid = -1;
                                     }
                                 }
-                                if (tmpl[0] == 36 || tmpl[0] == 44)
+                                if (tmpl[0] == (int)DrumType.BaseDrum || tmpl[0] == (int)DrumType.Pedal_Hihat)
                                     Legato_Foots.Add(lyscol_notelist);
                                 else
                                     Legato_Hands.Add(lyscol_notelist);
@@ -1805,7 +1805,7 @@ namespace AnasysSheet
                                         n.Noteid = -1;
                                     }
                                 }
-                                if (tmpl[0] == 36 || tmpl[0] == 44)
+                                if (tmpl[0] == (int)DrumType.BaseDrum || tmpl[0] == (int)DrumType.Pedal_Hihat)
                                     Legato_Foots.Add(lyscol_notelist);
                                 else
                                     Legato_Hands.Add(lyscol_notelist);
@@ -1848,7 +1848,7 @@ namespace AnasysSheet
                                         n.Noteid = -1;
                                     }
                                 }
-                                if (tmpl[0] == 36 || tmpl[0] == 44)
+                                if (tmpl[0] == (int)DrumType.BaseDrum || tmpl[0] == (int)DrumType.Pedal_Hihat)
                                     Legato_Foots.Add(lyscol_notelist);
                                 else
                                     Legato_Hands.Add(lyscol_notelist);
@@ -1891,7 +1891,7 @@ namespace AnasysSheet
                                         n.Noteid = -1;
                                     }
                                 }
-                                if (tmpl[0] == 36 || tmpl[0] == 44)
+                                if (tmpl[0] == (int)DrumType.BaseDrum || tmpl[0] == (int)DrumType.Pedal_Hihat)
                                     Legato_Foots.Add(lyscol_notelist);
                                 else
                                     Legato_Hands.Add(lyscol_notelist);
