@@ -181,7 +181,7 @@ namespace AnasysSheet
 
             //OtherInfo
             foreach (MidiEvent e in midifile.OtherInfo)
-                OtherInfo.Add(e.StartTime, e.Value.ToList<byte>());
+                OtherInfo.Add(e.StartTime, e.Value.ToList());
             
             
 
@@ -368,7 +368,7 @@ namespace AnasysSheet
                     // segment is ticks times (Tempo/1000/ticks) ms per tick. Example: Tempo 500000
                     // with 480 ticks and 960 ticks elapsed adds 960*500000/1000/480 = 1000 ms.
                     tmpabsolute += (tempolist[i].Starttime - tempolist[i - 1].Starttime) *
-                    ((double)tempolist[i - 1].Tempo / 1000.0 / out_ticks);
+                    (tempolist[i - 1].Tempo / 1000.0 / out_ticks);
                 }
                 else
                 {
@@ -401,7 +401,7 @@ namespace AnasysSheet
                         note.Absolutetime =
                             tempolist[i].Absolutetime+ 
                             (note.StartTime - start) *
-                        ((double)tempolist[i].Tempo / 1000.0 / Out_Ticks);
+                        (tempolist[i].Tempo / 1000.0 / Out_Ticks);
                     }
                 }
             }
@@ -428,7 +428,7 @@ namespace AnasysSheet
                         bar.Tempo = tempolist[i].Tempo;
                         bar.Absolutetime =(float) (tempolist[i].Absolutetime + 
                             (bar.StartTime - start) *
-                        ((double)tempolist[i].Tempo / 1000.0 / Out_Ticks));
+                        (tempolist[i].Tempo / 1000.0 / Out_Ticks));
                     }
                 }
             }
@@ -479,7 +479,7 @@ namespace AnasysSheet
                     {
                         t.Absolutetime = tempolist[i].Absolutetime +
                             (t.StartTime - start) *
-                        ((double)tempolist[i].Tempo / 1000.0 / Out_Ticks);
+                        (tempolist[i].Tempo / 1000.0 / Out_Ticks);
                     }
                 }
             }
@@ -555,7 +555,7 @@ namespace AnasysSheet
                 // 0, 240, 480 ... and the steps are 80 ticks.
                 int start = (int)((0.5f) * ticks * i);
                 //16分音符开始时间点
-                float singletimes = (float)(0.5f * ticks * 1) / num2;
+                float singletimes = (0.5f * ticks * 1) / num2;
                 for (int j = 0; j < num2; j++)
                     l.times.Add((int)(start + j * singletimes));
                 lt.Add(l);
@@ -571,7 +571,7 @@ namespace AnasysSheet
                 int start = (int)((0.25f) * ticks * i);
                 //32分音符开始时间点
 
-                float singletimes = (float)(0.25f * ticks * 1) / num2;
+                float singletimes = (0.25f * ticks * 1) / num2;
                 for (int j = 0; j < num2; j++)
                     l.times.Add((int)(start + j * singletimes));
                 lt.Add(l);
@@ -800,7 +800,7 @@ namespace AnasysSheet
                 l.notetype = NoteType.Sixteen3;
                 int start = (int)((0.5f) * ticks * i);
                 //16分音符开始时间点
-                float singletimes = (float)(0.5f * ticks * 1) / num2;
+                float singletimes = (0.5f * ticks * 1) / num2;
                 for (int j = 0; j < num2; j++)
                     l.times.Add((int)(start + j * singletimes));
                 lt.Add(l);
@@ -816,7 +816,7 @@ namespace AnasysSheet
                 int start = (int)((0.25f) * ticks * i);
                 //32分音符开始时间点
 
-                float singletimes = (float)(0.25f * ticks * 1) / num2;
+                float singletimes = (0.25f * ticks * 1) / num2;
                 for (int j = 0; j < num2; j++)
                     l.times.Add((int)(start + j * singletimes));
                 lt.Add(l);
@@ -1312,7 +1312,7 @@ namespace AnasysSheet
                 {
                     if(n.Notetype == 0)
                     {
-                        MidiSheetMusic.MidiNote m = n.Clone();
+                        MidiNote m = n.Clone();
                         m.Numerator = n.Numerator;
                         m.Barid = n.Barid;
                         m.Quarterid = Get_quarterid(m.StartTime, bartime, out_ticks);
@@ -4019,7 +4019,7 @@ namespace AnasysSheet
            
             // Integer division floors toward zero, so ticks before the bar start produce 1 rather
             // than 0 or a negative value.
-            return (int)((cha / ticks) + 1);
+            return cha / ticks + 1;
         }
 
         /// <summary>
@@ -4195,7 +4195,7 @@ namespace AnasysSheet
                 {
                     NoteType type1 = GetNullNoteTypeByticks(4);
                     // An empty bar gets one whole-bar rest placed at the middle of the bar.
-                    Note n = new Note(-1, type1, b.StartTime + (int)((double)b.Numerator * 0.5 * b.Quarternote), -1, 
+                    Note n = new Note(-1, type1, b.StartTime + (int)(b.Numerator * 0.5 * b.Quarternote), -1, 
                         b.Bar_id, b.Numerator, b.Quarternote, 0, 0, 0, 4);
                     outnotelist.Add(n);
                 }
@@ -4262,24 +4262,24 @@ namespace AnasysSheet
                                 // These sizes assume 480 ticks per quarter.
                                 if (needtime ==420)
                                 {
-                                    u = GetNullNoteTypeByticks(((double)240 / (double)ticks));
+                                    u = GetNullNoteTypeByticks(240.0 / ticks);
                                     Note n1 = new Note(-1, u, b.StartTime + i * b.Quarternote, typeu, b.Bar_id, b.Numerator, b.Quarternote,0, 0, 0, 4); 
                                     outnotelist.Add(n1);
-                                   u = GetNullNoteTypeByticks(((double)180 / (double)ticks));
+                                   u = GetNullNoteTypeByticks(180.0 / ticks);
                                     Note n2 = new Note(-1, u, b.StartTime + i * b.Quarternote+240, typeu, b.Bar_id, b.Numerator, b.Quarternote,0, 0, 0, 4);
                                     outnotelist.Add(n2);
                                 }
                                 else if(needtime == 600)
                                 {
-                                    u = GetNullNoteTypeByticks(((double)1));
+                                    u = GetNullNoteTypeByticks(1);
                                     Note n1 = new Note(-1, u, b.StartTime + i * b.Quarternote, typeu, b.Bar_id, b.Numerator, b.Quarternote, 0, 0, 0, 4); outnotelist.Add(n1);
                                 }
                                 else if (needtime == 300)
                                 {
-                                    u = GetNullNoteTypeByticks(((double)240 / (double)ticks));
+                                    u = GetNullNoteTypeByticks(240.0 / ticks);
                                     Note n1 = new Note(-1, u, b.StartTime + i * b.Quarternote, typeu, b.Bar_id, b.Numerator, b.Quarternote, 0, 0, 0, 4);
                                     outnotelist.Add(n1);
-                                    u = GetNullNoteTypeByticks(((double)60 / (double)ticks));
+                                    u = GetNullNoteTypeByticks(60.0 / ticks);
                                     Note n2 = new Note(-1, u, b.StartTime + i * b.Quarternote + 240, typeu, b.Bar_id, b.Numerator, b.Quarternote, 0, 0, 0, 4);
                                     outnotelist.Add(n2);
                                 }
