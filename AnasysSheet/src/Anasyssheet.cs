@@ -282,9 +282,8 @@ namespace AnasysSheet
                 {
                     List<List<int>> l = HandtipList[note.Starttime];
 
-                    foreach(List<int> tmpl in l)
+                    foreach(List<int> tips in l)
                     {
-                        int[] tips = tmpl.ToArray();
                         if(note.Noteid == tips[1])
                         {
                             note.LR = tips[0];
@@ -300,9 +299,8 @@ namespace AnasysSheet
                     {
                         List<List<int>> l = HandtipList[note.Starttime];
 
-                        foreach (List<int> tmpl in l)
+                        foreach (List<int> tips in l)
                         {
-                            int[] tips = tmpl.ToArray();
                             if (note.Noteid == tips[1])
                             {
                                 note.LR = tips[0];
@@ -1488,9 +1486,8 @@ namespace AnasysSheet
             foreach (KeyValuePair<int, List<List<int>>> kvp in notelist)
             {
                 int st = kvp.Key;
-                foreach (List<int> l in kvp.Value)
+                foreach (List<int> tmpl in kvp.Value)
                 {
-                    int[] tmpl = l.ToArray();
                     NoteType tmp = 0;
                     switch(tmpl[1])
                     {
@@ -2271,12 +2268,10 @@ namespace AnasysSheet
                             List<MidiNote> notelist = dic_midinote[i + bartime];
                             foreach (MidiNote n in notelist)
                             {
-                                NoteType len = NoteType.NullNote;
-                                len = y.notetype;
                                 // arr_pos is the zero-based beat index across bars, assuming a
                                 // constant numerator.
                                 int arr_pos = (n.Barid - 1) * n.Numerator + n.Quarterid-1;
-                                Note n1 = new Note(n.Number, len, n.StartTime, arr_pos,
+                                Note n1 = new Note(n.Number, y.notetype, n.StartTime, arr_pos,
                                         n.Barid, n.Numerator,  ticks, n.Absolutetime,
                                         n.Leftorright, n.Velocity, 4);
                                 notes.Add(n1);
@@ -2495,10 +2490,8 @@ namespace AnasysSheet
                             List<MidiNote> notelist = dic_midinote[i + bartime];
                             foreach (MidiNote n in notelist)
                             {
-                                NoteType len = NoteType.NullNote;
-                                len = y.notetype;
                                 int arr_pos = (n.Barid - 1) * n.Numerator + n.Quarterid-1;
-                                Note n1 = new Note(n.Number, len, n.StartTime, arr_pos, 
+                                Note n1 = new Note(n.Number, y.notetype, n.StartTime, arr_pos, 
                                     n.Barid, n.Numerator,  ticks, n.Absolutetime,
                                     n.Leftorright, n.Velocity, 4);
                                 n2i.Add(n1);
@@ -2673,10 +2666,8 @@ namespace AnasysSheet
                             List<MidiNote> notelist = dic_midinote[i + bartime];
                             foreach (MidiNote n in notelist)
                             {
-                                NoteType len = NoteType.NullNote;
-                                len = y.notetype;
                                 int arr_pos = (n.Barid - 1) * n.Numerator + n.Quarterid-1;
-                                Note n1 = new Note(n.Number, len, n.StartTime, arr_pos,
+                                Note n1 = new Note(n.Number, y.notetype, n.StartTime, arr_pos,
                                         n.Barid, n.Numerator,  ticks, n.Absolutetime,
                                         n.Leftorright, n.Velocity, 4); 
                                 n2i.Add(n1);
@@ -2784,10 +2775,8 @@ namespace AnasysSheet
                             List<MidiNote> notelist = dic_midinote[i + bartime];
                             foreach (MidiNote n in notelist)
                             {
-                                NoteType len = NoteType.NullNote;
-                                len = y.notetype;
                                 int arr_pos = (n.Barid - 1) * n.Numerator + n.Quarterid-1;
-                                Note n1 = new Note(n.Number, len, n.StartTime, arr_pos,
+                                Note n1 = new Note(n.Number, y.notetype, n.StartTime, arr_pos,
                                         n.Barid, n.Numerator,  ticks, n.Absolutetime,
                                         n.Leftorright, n.Velocity, 4); 
                                 n2i.Add(n1);
@@ -2870,10 +2859,8 @@ namespace AnasysSheet
                             List<MidiNote> notelist = dic_midinote[i + bartime];
                             foreach (MidiNote n in notelist)
                             {
-                                NoteType len = NoteType.NullNote;
-                                len = y.notetype;
                                 int arr_pos = (n.Barid - 1) * n.Numerator + n.Quarterid-1;
-                                Note n1 = new Note(n.Number, len, n.StartTime, arr_pos,
+                                Note n1 = new Note(n.Number, y.notetype, n.StartTime, arr_pos,
                                         n.Barid, n.Numerator,  ticks, n.Absolutetime,
                                         n.Leftorright, n.Velocity, 4);
                                 n2i.Add(n1);
@@ -2953,10 +2940,8 @@ namespace AnasysSheet
                             List<MidiNote> notelist = dic_midinote[i + bartime];
                             foreach (MidiNote n in notelist)
                             {
-                                NoteType len = NoteType.NullNote;
-                                len = y.notetype;
                                 int arr_pos = (n.Barid - 1) * n.Numerator + n.Quarterid-1;
-                                Note n1 = new Note(n.Number, len, n.StartTime, arr_pos,
+                                Note n1 = new Note(n.Number, y.notetype, n.StartTime, arr_pos,
                                         n.Barid, n.Numerator, ticks, n.Absolutetime,
                                         n.Leftorright, n.Velocity, 4); 
                                 n2i.Add(n1);
@@ -3036,10 +3021,8 @@ namespace AnasysSheet
                             List<MidiNote> notelist = dic_midinote[i + bartime];
                             foreach (MidiNote n in notelist)
                             {
-                                NoteType len = NoteType.NullNote;
-                                len = y.notetype;
                                 int arr_pos = (n.Barid - 1) * n.Numerator + n.Quarterid-1;
-                                Note n1 = new Note(n.Number, len, n.StartTime, arr_pos,
+                                Note n1 = new Note(n.Number, y.notetype, n.StartTime, arr_pos,
                                         n.Barid, n.Numerator,  ticks, 
                                         n.Absolutetime,
                                         n.Leftorright, n.Velocity,  4); 
@@ -3128,10 +3111,8 @@ namespace AnasysSheet
                             List<MidiNote> notelist = dic_midinote[i + bartime];
                             foreach (MidiNote n in notelist)
                             {
-                                NoteType len = NoteType.NullNote;
-                                len = y.notetype;
                                 int arr_pos = (n.Barid - 1) * n.Numerator + n.Quarterid-1;
-                                Note n1 = new Note(n.Number, len, n.StartTime, arr_pos,
+                                Note n1 = new Note(n.Number, y.notetype, n.StartTime, arr_pos,
                                         n.Barid, n.Numerator, ticks, n.Absolutetime,
                                         n.Leftorright, n.Velocity, 4); 
                                 n2i.Add(n1);
@@ -3215,10 +3196,8 @@ namespace AnasysSheet
                             List<MidiNote> notelist = dic_midinote[i + bartime];
                             foreach (MidiNote n in notelist)
                             {
-                                NoteType len = NoteType.NullNote;
-                                len = y.notetype;
                                 int arr_pos = (n.Barid - 1) * n.Numerator+n.Quarterid-1;
-                                Note n1 = new Note(n.Number, len, n.StartTime, arr_pos,
+                                Note n1 = new Note(n.Number, y.notetype, n.StartTime, arr_pos,
                                         n.Barid, n.Numerator,  ticks, n.Absolutetime,
                                         n.Leftorright, n.Velocity, 4); 
                                 n2i.Add(n1);
@@ -3302,10 +3281,8 @@ namespace AnasysSheet
                             List<MidiNote> notelist = dic_midinote[i + bartime];
                             foreach (MidiNote n in notelist)
                             {
-                                NoteType len = NoteType.NullNote;
-                                len = y.notetype;
                                 int arr_pos = (n.Barid - 1) * n.Numerator + n.Quarterid-1;
-                                Note n1 = new Note(n.Number, len, n.StartTime, arr_pos,
+                                Note n1 = new Note(n.Number, y.notetype, n.StartTime, arr_pos,
                                         n.Barid, n.Numerator,  ticks, n.Absolutetime,
                                         n.Leftorright, n.Velocity, 4);
                                 n2i.Add(n1);
@@ -3388,10 +3365,8 @@ namespace AnasysSheet
                             List<MidiNote> notelist = dic_midinote[i + bartime];
                             foreach (MidiNote n in notelist)
                             {
-                                NoteType len = NoteType.NullNote;
-                                len = y.notetype;
                                 int arr_pos = (n.Barid - 1) * n.Numerator + n.Quarterid-1;
-                                Note n1 = new Note(n.Number, len, n.StartTime, arr_pos,
+                                Note n1 = new Note(n.Number, y.notetype, n.StartTime, arr_pos,
                                         n.Barid, n.Numerator,  ticks,n.Absolutetime,
                                         n.Leftorright, n.Velocity, 4); 
                                 n2i.Add(n1);
@@ -3474,10 +3449,8 @@ namespace AnasysSheet
                             List<MidiNote> notelist = dic_midinote[i + bartime];
                             foreach (MidiNote n in notelist)
                             {
-                                NoteType len = NoteType.NullNote;
-                                len = y.notetype;
                                 int arr_pos = (n.Barid - 1) * n.Numerator + n.Quarterid-1;
-                                Note n1 = new Note(n.Number, len, n.StartTime, arr_pos,
+                                Note n1 = new Note(n.Number, y.notetype, n.StartTime, arr_pos,
                                         n.Barid, n.Numerator, ticks, n.Absolutetime,
                                         n.Leftorright, n.Velocity, 4);
                                 n2i.Add(n1);
@@ -3560,10 +3533,8 @@ namespace AnasysSheet
                             List<MidiNote> notelist = dic_midinote[i + bartime];
                             foreach (MidiNote n in notelist)
                             {
-                                NoteType len = NoteType.NullNote;
-                                len = y.notetype;
                                 int arr_pos = (n.Barid - 1) * n.Numerator + n.Quarterid-1;
-                                Note n1 = new Note(n.Number, len, n.StartTime, arr_pos,
+                                Note n1 = new Note(n.Number, y.notetype, n.StartTime, arr_pos,
                                         n.Barid, n.Numerator, ticks, n.Absolutetime,
                                         n.Leftorright, n.Velocity, 4); 
                                 n2i.Add(n1);
@@ -3803,8 +3774,7 @@ namespace AnasysSheet
                 if (! (next.Quarterid == note.Quarterid))
                 {
                     //尾部四分之一符尾
-                    int tmmmp2 = end_bartime - note.StartTime;
-                    switch (tmmmp2)
+                    switch (tmp2)
                     {
                         case 480:
                         case 240:
@@ -4134,8 +4104,7 @@ namespace AnasysSheet
                     continue;
                 
                 Bar b = Get_Bar(n.Barid);
-                NoteType type = NoteType.NullNote;
-                type = ReturnNormalNoteType(n.Duration,ticks);
+                NoteType type = ReturnNormalNoteType(n.Duration,ticks);
                 // From here on, Notetype stores the length in ticks; 0 is kept when the duration
                 // matches no plain length.
                 n.Notetype = GetticksbyNoteType(type);
@@ -4442,8 +4411,7 @@ namespace AnasysSheet
         {
             if (note.Noteid == -2)
                 return true;
-            NoteType ntp = note.Type;
-            switch (ntp)
+            switch (note.Type)
             {
                 case NoteType.Quarter3:
                 case NoteType.Eight3:

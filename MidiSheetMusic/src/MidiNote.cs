@@ -152,8 +152,7 @@ namespace MidiSheetMusic {
             // Only the constructor's values carry over, so the clone's id, notetype, barid,
             // quarterid, qnum and handorfoot stay at 0 or null; use Copy when bar and hand data
             // must survive.
-            MidiNote clone = new MidiNote(starttime, channel, notenumber, duration, numerator, denominator, tempo, leftorright, absolutetime, velocity);
-            return clone;
+            return new MidiNote(starttime, channel, notenumber, duration, numerator, denominator, tempo, leftorright, absolutetime, velocity);
         }
 
         /// <summary>
