@@ -1019,20 +1019,20 @@ namespace AnasysSheet
             }
 
             #region 将note对应上处理后的节拍类型
-            foreach (MidiNote otherhand in handnote)
+            foreach (MidiNote handnote1 in handnote)
             {
                 // Notetype 0 marks a note that sits on the 32nd grid or on a tuplet grid. -2 marks
                 // a grace or off-grid note, which is excluded from later passes.
-                if (ReturnNoteTypeinNormal(otherhand, out_ticks))
-                    otherhand.Notetype = 0;
-                else if (ReturnNoteTypeInYiYin(handnote, otherhand))
+                if (ReturnNoteTypeinNormal(handnote1, out_ticks))
+                    handnote1.Notetype = 0;
+                else if (ReturnNoteTypeInYiYin(handnote, handnote1))
                 {
-                    otherhand.Notetype = -2;
+                    handnote1.Notetype = -2;
                 }
-                else if (ReturnIsLYNoteType(initLY_Ticks(otherhand.Numerator*out_ticks*4/otherhand.Denominator,out_ticks), otherhand) != NoteType.NullNote)
-                    otherhand.Notetype = 0;
+                else if (ReturnIsLYNoteType(initLY_Ticks(handnote1.Numerator*out_ticks*4/handnote1.Denominator,out_ticks), handnote1) != NoteType.NullNote)
+                    handnote1.Notetype = 0;
                 else
-                    otherhand.Notetype = -2;
+                    handnote1.Notetype = -2;
             }
             foreach (MidiNote footnote1 in footnote)
             {
@@ -1064,7 +1064,7 @@ namespace AnasysSheet
             ChangeMidinote2Dic(handnote, handnotekvp);
             ChangeMidinote2Dic(footnote, footnotekvp);
             #region 处理连音收音，把hand和footnote里的连音和收音音符分离出来，连音和收音组合类别根据是intick中的LY_Ticks类
-            int last_num = -1;
+            int last_time = -1;
             foreach (MidiNote n in handnote)
             {
                 // Only notes still at Notetype 0 are examined. The "== -2" term adds nothing
@@ -1076,7 +1076,7 @@ namespace AnasysSheet
 
                 // Notes sharing a start tick with the previous note are copied straight through.
                 // Only the first note at a tick runs tuplet detection.
-                if(n.StartTime == last_num)
+                if(n.StartTime == last_time)
                 {
                     MidiNote m = n.Clone();
                     m.Numerator = n.Numerator;
@@ -1087,7 +1087,7 @@ namespace AnasysSheet
 
                     continue;
                 }
-                last_num = n.StartTime;
+                last_time = n.StartTime;
                 NoteType legato_type = NoteType.NullNote;
                 bool islegato = false;
                 List<LY_Ticks> tmp_lt =  initLY_Ticks(n.Numerator*out_ticks*4/n.Denominator,out_ticks);
@@ -1206,14 +1206,14 @@ namespace AnasysSheet
             }
 
             //把足拍上的连音和收音分离出来
-            last_num = -1;
+            last_time = -1;
             foreach (MidiNote n in footnote)
             {
                 if (n.Notetype != 0 || n.Notetype == -2)
                     continue;
                 // Unlike the hand loop, feet have no same-tick shortcut. Every foot note runs
                 // tuplet detection.
-                last_num = n.StartTime;
+                last_time = n.StartTime;
                 int bartime = Get_Bar(n.Barid).StartTime;
 
                 bool islegato = false;
@@ -2482,7 +2482,7 @@ namespace AnasysSheet
                 }
                 if (retbool == true)
                 {
-                    List<Note> n2i = new List<Note>();
+                    List<Note> notes = new List<Note>();
                     foreach (int i in y.times)
                     {
                         if (dic_midinote.ContainsKey(i + bartime))
@@ -2494,7 +2494,7 @@ namespace AnasysSheet
                                 Note n1 = new Note(n.Number, y.notetype, n.StartTime, arr_pos, 
                                     n.Barid, n.Numerator,  ticks, n.Absolutetime,
                                     n.Leftorright, n.Velocity, 4);
-                                n2i.Add(n1);
+                                notes.Add(n1);
                             }
                         }
                         //如果连音连到补足的拍了，就用补足的拍
@@ -2507,10 +2507,10 @@ namespace AnasysSheet
                                 barid, numerator, ticks, 
                                0, 0, 0, 4);
 
-                            n2i.Add(n1);
+                            notes.Add(n1);
                         }
                     }
-                    legato_note.Add(n2i);
+                    legato_note.Add(notes);
                     break;
                 }
             }
@@ -2658,7 +2658,7 @@ namespace AnasysSheet
                 }
                 if (retbool == true)
                 {
-                    List<Note> n2i = new List<Note>();
+                    List<Note> notes = new List<Note>();
                     foreach (int i in y.times)
                     {
                         if (dic_midinote.ContainsKey(i + bartime))
@@ -2670,7 +2670,7 @@ namespace AnasysSheet
                                 Note n1 = new Note(n.Number, y.notetype, n.StartTime, arr_pos,
                                         n.Barid, n.Numerator,  ticks, n.Absolutetime,
                                         n.Leftorright, n.Velocity, 4); 
-                                n2i.Add(n1);
+                                notes.Add(n1);
                             }
                         }
                         //如果连音连到补足的拍了，就用补足的拍
@@ -2683,10 +2683,10 @@ namespace AnasysSheet
                                 barid, numerator,  ticks, 
                                 0, 0, 0, 4);
 
-                            n2i.Add(n1);
+                            notes.Add(n1);
                         }
                     }
-                    legato_note.Add(n2i);
+                    legato_note.Add(notes);
                     break;
                 }
             }
@@ -2767,7 +2767,7 @@ namespace AnasysSheet
                 if (retbool == true)
                 {
                     
-                    List<Note> n2i = new List<Note>();
+                    List<Note> notes = new List<Note>();
                     foreach (int i in y.times)
                     {
                         if (dic_midinote.ContainsKey(i + bartime))
@@ -2779,7 +2779,7 @@ namespace AnasysSheet
                                 Note n1 = new Note(n.Number, y.notetype, n.StartTime, arr_pos,
                                         n.Barid, n.Numerator,  ticks, n.Absolutetime,
                                         n.Leftorright, n.Velocity, 4); 
-                                n2i.Add(n1);
+                                notes.Add(n1);
                             }
                         }
                         //如果连音连到补足的拍了，就用补足的拍
@@ -2792,10 +2792,10 @@ namespace AnasysSheet
                             Note n1 = new Note(-2, Get_Legtao_NullType(y.notetype), thistime, 0, 
                                 barid, numerator,  ticks, 
                                 0, 0, 0, 4); 
-                            n2i.Add(n1);
+                            notes.Add(n1);
                         }
                     }
-                    legato_note.Add(n2i);
+                    legato_note.Add(notes);
                     break;
                 }
             }
@@ -2851,7 +2851,7 @@ namespace AnasysSheet
                 if (retbool == true)
                 {
                     
-                    List<Note> n2i = new List<Note>();
+                    List<Note> notes = new List<Note>();
                     foreach (int i in y.times)
                     {
                         if (dic_midinote.ContainsKey(i + bartime))
@@ -2863,7 +2863,7 @@ namespace AnasysSheet
                                 Note n1 = new Note(n.Number, y.notetype, n.StartTime, arr_pos,
                                         n.Barid, n.Numerator,  ticks, n.Absolutetime,
                                         n.Leftorright, n.Velocity, 4);
-                                n2i.Add(n1);
+                                notes.Add(n1);
                             }
                         }
                         //如果连音连到补足的拍了，就用补足的拍
@@ -2876,10 +2876,10 @@ namespace AnasysSheet
                             Note n1 = new Note(-2, Get_Legtao_NullType(y.notetype), thistime, 0,
                                 barid, numerator, ticks, 
                                 0, 0, 0, 4);
-                            n2i.Add(n1);
+                            notes.Add(n1);
                         }
                     }
-                    legato_note.Add(n2i);
+                    legato_note.Add(notes);
                     break;
                 }
             }
@@ -2932,7 +2932,7 @@ namespace AnasysSheet
                 if (retbool == true)
                 {
                     
-                    List<Note> n2i = new List<Note>();
+                    List<Note> notes = new List<Note>();
                     foreach (int i in y.times)
                     {
                         if (dic_midinote.ContainsKey(i + bartime))
@@ -2944,7 +2944,7 @@ namespace AnasysSheet
                                 Note n1 = new Note(n.Number, y.notetype, n.StartTime, arr_pos,
                                         n.Barid, n.Numerator, ticks, n.Absolutetime,
                                         n.Leftorright, n.Velocity, 4); 
-                                n2i.Add(n1);
+                                notes.Add(n1);
                             }
                         }
                         //如果连音连到补足的拍了，就用补足的拍
@@ -2957,10 +2957,10 @@ namespace AnasysSheet
                             Note n1 = new Note(-2, Get_Legtao_NullType(y.notetype), thistime, 0,
                                 barid, numerator, ticks,
                                 0, 0, 0, 4);
-                            n2i.Add(n1);
+                            notes.Add(n1);
                         }
                     }
-                    legato_note.Add(n2i);
+                    legato_note.Add(notes);
                     break;
                 }
             }
@@ -3013,7 +3013,7 @@ namespace AnasysSheet
                 if (retbool == true)
                 {
                     
-                    List<Note> n2i = new List<Note>();
+                    List<Note> notes = new List<Note>();
                     foreach (int i in y.times)
                     {
                         if (dic_midinote.ContainsKey(i + bartime))
@@ -3026,7 +3026,7 @@ namespace AnasysSheet
                                         n.Barid, n.Numerator,  ticks, 
                                         n.Absolutetime,
                                         n.Leftorright, n.Velocity,  4); 
-                                n2i.Add(n1);
+                                notes.Add(n1);
                             }
                         }
                         //如果连音连到补足的拍了，就用补足的拍
@@ -3039,10 +3039,10 @@ namespace AnasysSheet
                             Note n1 = new Note(-2, Get_Legtao_NullType(y.notetype), thistime, 0,
                                 barid, numerator, ticks, 
                                0, 0, 0, 4); 
-                            n2i.Add(n1);
+                            notes.Add(n1);
                         }
                     }
-                    legato_note.Add(n2i);
+                    legato_note.Add(notes);
                     break;
                 }
             }
@@ -3103,7 +3103,7 @@ namespace AnasysSheet
                 if (retbool == true)
                 {
                     
-                    List<Note> n2i = new List<Note>();
+                    List<Note> notes = new List<Note>();
                     foreach (int i in y.times)
                     {
                         if (dic_midinote.ContainsKey(i + bartime))
@@ -3115,7 +3115,7 @@ namespace AnasysSheet
                                 Note n1 = new Note(n.Number, y.notetype, n.StartTime, arr_pos,
                                         n.Barid, n.Numerator, ticks, n.Absolutetime,
                                         n.Leftorright, n.Velocity, 4); 
-                                n2i.Add(n1);
+                                notes.Add(n1);
                             }
                         }
                         //如果连音连到补足的拍了，就用补足的拍
@@ -3129,10 +3129,10 @@ namespace AnasysSheet
                                 barid, numerator, ticks, 
                                 0, 0, 0, 4);
 
-                            n2i.Add(n1);
+                            notes.Add(n1);
                         }
                     }
-                    legato_note.Add(n2i);
+                    legato_note.Add(notes);
                     break;
                 }
             }
@@ -3188,7 +3188,7 @@ namespace AnasysSheet
                 if (retbool == true)
                 {
                     
-                    List<Note> n2i = new List<Note>();
+                    List<Note> notes = new List<Note>();
                     foreach (int i in y.times)
                     {
                         if (dic_midinote.ContainsKey(i + bartime))
@@ -3200,7 +3200,7 @@ namespace AnasysSheet
                                 Note n1 = new Note(n.Number, y.notetype, n.StartTime, arr_pos,
                                         n.Barid, n.Numerator,  ticks, n.Absolutetime,
                                         n.Leftorright, n.Velocity, 4); 
-                                n2i.Add(n1);
+                                notes.Add(n1);
                             }
                         }
                         //如果连音连到补足的拍了，就用补足的拍
@@ -3214,10 +3214,10 @@ namespace AnasysSheet
                                 barid, numerator, ticks, 
                                 0, 0, 0, 4);
 
-                            n2i.Add(n1);
+                            notes.Add(n1);
                         }
                     }
-                    legato_note.Add(n2i);
+                    legato_note.Add(notes);
                     break;
                 }
             }
@@ -3273,7 +3273,7 @@ namespace AnasysSheet
                 if (retbool == true)
                 {
                     
-                    List<Note> n2i = new List<Note>();
+                    List<Note> notes = new List<Note>();
                     foreach (int i in y.times)
                     {
                         if (dic_midinote.ContainsKey(i + bartime))
@@ -3285,7 +3285,7 @@ namespace AnasysSheet
                                 Note n1 = new Note(n.Number, y.notetype, n.StartTime, arr_pos,
                                         n.Barid, n.Numerator,  ticks, n.Absolutetime,
                                         n.Leftorright, n.Velocity, 4);
-                                n2i.Add(n1);
+                                notes.Add(n1);
                             }
                         }
                         //如果连音连到补足的拍了，就用补足的拍
@@ -3299,10 +3299,10 @@ namespace AnasysSheet
                                 barid, numerator, ticks, 
                                 0, 0, 0, 4);
 
-                            n2i.Add(n1);
+                            notes.Add(n1);
                         }
                     }
-                    legato_note.Add(n2i);
+                    legato_note.Add(notes);
                     break;
                 }
             }
@@ -3357,7 +3357,7 @@ namespace AnasysSheet
                 if (retbool == true)
                 {
                     
-                    List<Note> n2i = new List<Note>();
+                    List<Note> notes = new List<Note>();
                     foreach (int i in y.times)
                     {
                         if (dic_midinote.ContainsKey(i + bartime))
@@ -3369,7 +3369,7 @@ namespace AnasysSheet
                                 Note n1 = new Note(n.Number, y.notetype, n.StartTime, arr_pos,
                                         n.Barid, n.Numerator,  ticks,n.Absolutetime,
                                         n.Leftorright, n.Velocity, 4); 
-                                n2i.Add(n1);
+                                notes.Add(n1);
                             }
                         }
                         //如果连音连到补足的拍了，就用补足的拍
@@ -3382,10 +3382,10 @@ namespace AnasysSheet
                             Note n1 = new Note(-2, Get_Legtao_NullType(y.notetype), thistime, 0,
                                 barid, numerator, ticks,
                                 0, 0, 0, 4);
-                            n2i.Add(n1);
+                            notes.Add(n1);
                         }
                     }
-                    legato_note.Add(n2i);
+                    legato_note.Add(notes);
                     break;
                 }
             }
@@ -3441,7 +3441,7 @@ namespace AnasysSheet
                 if (retbool == true)
                 {
                     
-                    List<Note> n2i = new List<Note>();
+                    List<Note> notes = new List<Note>();
                     foreach (int i in y.times)
                     {
                         if (dic_midinote.ContainsKey(i + bartime))
@@ -3453,7 +3453,7 @@ namespace AnasysSheet
                                 Note n1 = new Note(n.Number, y.notetype, n.StartTime, arr_pos,
                                         n.Barid, n.Numerator, ticks, n.Absolutetime,
                                         n.Leftorright, n.Velocity, 4);
-                                n2i.Add(n1);
+                                notes.Add(n1);
                             }
                         }
                         //如果连音连到补足的拍了，就用补足的拍
@@ -3466,10 +3466,10 @@ namespace AnasysSheet
                             Note n1 = new Note(-2, Get_Legtao_NullType(y.notetype), thistime, 0,
                                 barid, numerator, ticks,
                                 0, 0, 0, 4);
-                            n2i.Add(n1);
+                            notes.Add(n1);
                         }
                     }
-                    legato_note.Add(n2i);
+                    legato_note.Add(notes);
                     break;
                 }
             }
@@ -3525,7 +3525,7 @@ namespace AnasysSheet
                 if (retbool == true)
                 {
                     
-                    List<Note> n2i = new List<Note>();
+                    List<Note> notes = new List<Note>();
                     foreach (int i in y.times)
                     {
                         if (dic_midinote.ContainsKey(i + bartime))
@@ -3537,7 +3537,7 @@ namespace AnasysSheet
                                 Note n1 = new Note(n.Number, y.notetype, n.StartTime, arr_pos,
                                         n.Barid, n.Numerator, ticks, n.Absolutetime,
                                         n.Leftorright, n.Velocity, 4); 
-                                n2i.Add(n1);
+                                notes.Add(n1);
                             }
                         }
                         //如果连音连到补足的拍了，就用补足的拍
@@ -3550,10 +3550,10 @@ namespace AnasysSheet
                             Note n1 = new Note(-2, Get_Legtao_NullType(y.notetype), thistime, 0,
                                 barid, numerator, ticks, 
                                 0, 0, 0, 4);
-                            n2i.Add(n1);
+                            notes.Add(n1);
                         }
                     }
-                    legato_note.Add(n2i);
+                    legato_note.Add(notes);
                     break;
                 }
             }
@@ -3882,10 +3882,10 @@ namespace AnasysSheet
         /// </summary>
         private void ChangeMidinote2Dic(List<MidiNote>notelist,Dictionary<int ,List<MidiNote>> dic)
         {
-            int last_num = -1;
+            int last_time = -1;
             foreach (MidiNote n in notelist)
             {
-                if (n.StartTime != last_num)
+                if (n.StartTime != last_time)
                 {
                     // A -2 note that starts a new tick is left out, but a -2 note sharing a tick
                     // with a kept note is added to that tick's list.
@@ -3894,7 +3894,7 @@ namespace AnasysSheet
                     List<MidiNote> l = new List<MidiNote>();
                     l.Add(n);
                     dic.Add(n.StartTime, l);
-                    last_num = n.StartTime;
+                    last_time = n.StartTime;
                 }
                 else
                 {
@@ -4131,15 +4131,15 @@ namespace AnasysSheet
         private void AnalysisRestsymbol(List<MidiNote> notelist, Dictionary<int ,List<MidiNote>>diclist, List<Note> outnotelist, int ticks,int typeid)
         {
             Dictionary<int, MidiNote> diction = new Dictionary<int, MidiNote>();
-            int maxlog = -1;
+            int last_time = -1;
             foreach (MidiNote n in notelist)
             {
 
                 // Only the first note at each tick is kept, so chords count once.
-                if (maxlog != n.StartTime && !diction.ContainsKey(n.StartTime))
+                if (last_time != n.StartTime && !diction.ContainsKey(n.StartTime))
                 {
                     diction.Add(n.StartTime, n);
-                    maxlog = n.StartTime;
+                    last_time = n.StartTime;
                 }
 
             }
@@ -4320,17 +4320,17 @@ namespace AnasysSheet
         /// <returns></returns>
         private MidiNote GetMidiNoteInBar(List<MidiNote> tracknotes, int bid)
         {
-            MidiNote culm=null;
+            MidiNote ret=null;
             foreach (MidiNote n in tracknotes)
             {
                 if (n.Barid == bid)
                 {
-                    culm = n;
+                    ret = n;
                     break;
                 }
             }
 
-            return culm;
+            return ret;
         }
         private MidiNote GetNextMidiNote(List<MidiNote> tracknotes, MidiNote now)
         {
