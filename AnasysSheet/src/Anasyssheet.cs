@@ -1067,9 +1067,8 @@ namespace AnasysSheet
             int last_time = -1;
             foreach (MidiNote n in handnote)
             {
-                // Only notes still at Notetype 0 are examined. The "== -2" term adds nothing
-                // beyond the "!= 0" test.
-                if (n.Notetype != 0 || n.Notetype == -2)
+                // Only notes still at Notetype 0 are examined.
+                if (n.Notetype != 0)
                     continue;
                 
                 int bartime = Get_Bar(n.Barid).StartTime;
@@ -1209,7 +1208,7 @@ namespace AnasysSheet
             last_time = -1;
             foreach (MidiNote n in footnote)
             {
-                if (n.Notetype != 0 || n.Notetype == -2)
+                if (n.Notetype != 0)
                     continue;
                 // Unlike the hand loop, feet have no same-tick shortcut. Every foot note runs
                 // tuplet detection.
