@@ -79,17 +79,17 @@ namespace AnasysSheet
         /// Instance copy of the MusicSheetMode constants, so one sheet can change its layout
         /// without touching the shared values.
         /// </summary>
-        public int Top = 100;
-        public int Left = 100;
-        public int Width = 1920;
-        public int Height = 800;
-        public int Bars_per_line = 2;
+        public int Top = MusicSheetMode.Top;
+        public int Left = MusicSheetMode.Left;
+        public int Width = MusicSheetMode.Width;
+        public int Height = MusicSheetMode.Height;
+        public int Bars_per_line = MusicSheetMode.Bars_per_line;
 
-        public int Drum_tip_left = 2;
-        public int Drum_tip_width = 3;
-        public int Draw_Area_X = 50;
-        public int Draw_Fugan_Top_y = 40;
-        public int Draw_Fugan_Botton_y = 40;
+        public int Drum_tip_left = MusicSheetMode.Drum_tip_left;
+        public int Drum_tip_width = MusicSheetMode.Drum_tip_width;
+        public int Draw_Area_X = MusicSheetMode.Draw_Area_X;
+        public int Draw_Fugan_Top_y = MusicSheetMode.Draw_Fugan_Top_y;
+        public int Draw_Fugan_Botton_y = MusicSheetMode.Draw_Fugan_Botton_y;
         public int line_padding_top = 50;
         public int line_border = 2;
         public int in_line_padding_top = 20;
