@@ -447,8 +447,8 @@ namespace AnasysSheet
             {
                 // One Timesignal is emitted per beat of each bar. Quartid counts beats across the
                 // whole song starting from 1, while Bquartid is 0-based within the bar.
-                int den = b.Numerator;
-                for(int i = 0; i < den; i++)
+                int numerator = b.Numerator;
+                for(int i = 0; i < numerator; i++)
                 {
                     Timesignal t = new Timesignal();
                     t.Bar_id = b.Bar_id;
@@ -456,7 +456,7 @@ namespace AnasysSheet
                     t.Bquartid = i;
                     t.StartTime = b.StartTime + i * b.Quarternote;
                     t.Quarternote = b.Quarternote;
-                    t.Numerator = den;
+                    t.Numerator = numerator;
 
                     timesignalList.Add(t);
                 }
@@ -1410,7 +1410,6 @@ namespace AnasysSheet
                     }
                     else
                     {
-                        b = Get_Bar(n.Barid);
                         if (n.Number == -2)
                             continue;
                         n.Duration = b.StartTime + n.Quarterid * out_ticks - n.StartTime;
